@@ -40,12 +40,15 @@ namespace Services.Tests
         }
 
         [Theory]
-        [InlineData("Windows 11 Pro", "11")]
-        [InlineData("Windows 8.1 Pro", "8.1")]
-        [InlineData("Ubuntu 22.04", "Unknown")]
-        public void GetOSVersion_FromProductName(string productName, string expected)
+        [InlineData("Windows 11 Pro", "22631", "11")]
+        [InlineData("Windows 10 Pro", "22631", "11")]
+        [InlineData("Windows 10 Pro", "19045", "10")]
+        [InlineData("Windows 8.1 Pro", "9600", "8.1")]
+        [InlineData("Ubuntu 22.04", "0", "Unknown")]
+        public void GetOSVersion_FromProductName(string productName, string buildNumber, string expected)
         {
             SetCurrentVersion("ProductName", productName);
+            SetCurrentVersion("CurrentBuildNumber", buildNumber);
 
             Assert.Equal(expected, EnvironmentService.GetOSVersion());
         }

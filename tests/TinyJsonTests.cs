@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ServicesInfos;
 using Xunit;
 
@@ -18,6 +19,24 @@ namespace Services.Tests
             Assert.Equal(1.5, result["rate"]);
             Assert.Equal(true, result["ok"]);
             Assert.Equal("http://x/y", result["url"]);
+        }
+
+        [Fact]
+        public void DeserializeToDictionary_KeepsNestedValuesWhole()
+        {
+            var result = TinyJson.DeserializeToDictionary("{\"name\": \"a, \\\"b\\\"\", \"user\": {\"id\": 1, \"tags\": [\"x\", \"y,z\"]}, \"items\": [{\"k\": 1, \"v\": 2}, {\"k\": 3}], \"none\": null, \"exp\": 1e3, \"big\": 3000000000}");
+
+            Assert.Equal("a, \"b\"", result["name"]);
+            var user = (Dictionary<string, object>)result["user"];
+            Assert.Equal(1, user["id"]);
+            Assert.Equal(new List<object> { "x", "y,z" }, user["tags"]);
+            var items = (List<object>)result["items"];
+            Assert.Equal(2, items.Count);
+            Assert.Equal(2, ((Dictionary<string, object>)items[0])["v"]);
+            Assert.Equal(3, ((Dictionary<string, object>)items[1])["k"]);
+            Assert.Null(result["none"]);
+            Assert.Equal(1000.0, result["exp"]);
+            Assert.Equal(3000000000L, result["big"]);
         }
     }
 }

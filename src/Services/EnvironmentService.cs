@@ -223,7 +223,8 @@ namespace Services
         {
             var productName = GetOSVersionProductName();
             if (productName.Contains("Windows 11")) return "11";
-            else if (productName.Contains("Windows 10")) return "10";
+            // Windows 11도 ProductName은 "Windows 10"으로 남아 있어 빌드 번호(22000 이상)로 구분
+            else if (productName.Contains("Windows 10")) return int.TryParse((string)Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion", "CurrentBuildNumber", "0"), out int build) && build >= 22000 ? "11" : "10";
             else if (productName.Contains("Windows 8.1")) return "8.1";
             else if (productName.Contains("Windows 8")) return "8";
             else if (productName.Contains("Windows 7")) return "7";

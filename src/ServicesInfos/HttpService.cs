@@ -82,7 +82,7 @@ namespace ServicesInfos
             // 사용자 정의 객체를 쿼리 스트링으로 변환
             string queryString = queryParams != null
                 ? "?" + string.Join("&", queryParams.GetType().GetProperties()
-                    .Select(prop => $"{prop.Name}={prop.GetValue(queryParams, null)}"))
+                    .Select(prop => $"{prop.Name}={WebUtility.UrlEncode(prop.GetValue(queryParams, null)?.ToString())}"))
                 : string.Empty;
 
             return await SendGetAsync(url + queryString, headers, timeoutInSeconds);
@@ -107,7 +107,7 @@ namespace ServicesInfos
                 foreach (var prop in requestData.GetType().GetProperties())
                 {
                     var value = prop.GetValue(requestData, null);
-                    formData.Add($"{prop.Name}={value}");
+                    formData.Add($"{prop.Name}={WebUtility.UrlEncode(value?.ToString())}");
                 }
                 postData = string.Join("&", formData); // x-www-form-urlencoded 형식
             }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace ServicesInfos
@@ -20,7 +21,8 @@ namespace ServicesInfos
             if (json.StartsWith("{"))
             {
                 var dictionary = new Dictionary<string, object>();
-                var matches = Regex.Matches(json.Substring(1, json.Length - 2).Trim(), "\"([^\"]+)\":(.*?)(,|$)");
+                // 값: 문자열, 짝이 맞는 {} 또는 [] 묶음, 그 밖에는 다음 쉼표까지
+                var matches = Regex.Matches(json.Substring(1, json.Length - 2).Trim(), @"""([^""]+)"":\s*(""(?:[^""\\]|\\.)*""|[\[{](?>""(?:[^""\\]|\\.)*""|[^""\[\]{}]+|[\[{](?<d>)|[\]}](?<-d>))*(?(d)(?!))[\]}]|.*?)\s*(,|$)");
 
                 foreach (Match match in matches)
                 {
@@ -37,12 +39,22 @@ namespace ServicesInfos
                 var trimmedJson = json.Substring(1, json.Length - 2).Trim(); // [ ] 제거
                 int braceLevel = 0;
                 int lastSplit = 0;
+                bool inString = false;
 
                 for (int i = 0; i < trimmedJson.Length; i++)
                 {
-                    if (trimmedJson[i] == '[')
+                    if (inString) // 문자열 안의 쉼표와 괄호는 건너뜀
+                    {
+                        if (trimmedJson[i] == '\\')
+                            i++;
+                        else if (trimmedJson[i] == '"')
+                            inString = false;
+                    }
+                    else if (trimmedJson[i] == '"')
+                        inString = true;
+                    else if (trimmedJson[i] == '[' || trimmedJson[i] == '{')
                         braceLevel++;
-                    else if (trimmedJson[i] == ']')
+                    else if (trimmedJson[i] == ']' || trimmedJson[i] == '}')
                         braceLevel--;
                     else if (trimmedJson[i] == ',' && braceLevel == 0)
                     {
@@ -63,19 +75,24 @@ namespace ServicesInfos
             }
             else if (json.StartsWith("\""))
             {
-                return json.Substring(1, json.Length - 2).Replace("\\/", "/"); // 문자열에서 슬래시 이스케이프 처리
+                return Regex.Unescape(json.Substring(1, json.Length - 2)); // 문자열의 이스케이프(\/, \", \n, \uXXXX 등) 처리
             }
             else if (json == "true" || json == "false")
             {
                 return bool.Parse(json); // Boolean 값 파싱
             }
-            else if (json.Contains("."))  // 숫자는 double로 처리
+            else if (json == "null")
             {
-                return double.Parse(json);
+                return null;
+            }
+            else if (json.Contains(".") || json.Contains("e") || json.Contains("E"))  // 소수·지수 숫자는 double로 처리
+            {
+                return double.Parse(json, CultureInfo.InvariantCulture);
             }
             else
             {
-                return int.Parse(json);  // 숫자는 int로 처리
+                // 숫자는 int로, int 범위를 넘으면 long으로 처리
+                return int.TryParse(json, NumberStyles.Integer, CultureInfo.InvariantCulture, out int number) ? number : (object)long.Parse(json, CultureInfo.InvariantCulture);
             }
         }
 
