@@ -8,7 +8,6 @@ using System.Management;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
-using static Services.EnvironmentService;
 
 namespace Services
 {
@@ -276,14 +275,13 @@ namespace Services
 
                         string detailInfo = "{\"Caption\": \"" + caption + "\", \"Version\": \"" + versionString + "\", \"BuildNumber\": \"" + buildNumberString + "\"}";
 
-                        var result = new OsInfoType
+                        return new OsInfoType
                         {
                             DetailInfo=detailInfo,
                             OsVersion=versionDescription,
                             OsVersionNumber= versionString,
                             OsSupportedInfo=osVersionIsSupported,
                         };
-                        return result;
                     }
                 }
             }
@@ -291,12 +289,11 @@ namespace Services
             {
                 Console.WriteLine("An error occurred: " + ex.Message);
                 string errorInfo = "{\"Error\": \"" + ex.Message + "\"}";
-                var result = new OsInfoType
+                return new OsInfoType
                 {
                     DetailInfo = errorInfo,
                     OsVersion = "Unknown",
                 };
-                return result;
             }
             
             string info = "{\"Error\": \"No Operating System Found\"}";
