@@ -45,9 +45,7 @@ namespace ServicesInfos
                 }
             }
 
-            var response = (await request.GetResponseAsync());
-
-            using (HttpWebResponse response1 = (HttpWebResponse)response)
+            using (WebResponse response = await request.GetResponseAsync())
             {
                 using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                 {
